@@ -13,7 +13,7 @@ public class FX_HexDistance : MonoBehaviour
 	private RaycastHit MouseGrid;
 	private Vector3 HexInfo;
 	private GameObject SelectedHex;
-	private Int32 MapWidth;
+	public Int32 MapWidth;
 
 	public FX_HexDistance()
 	{
@@ -22,8 +22,7 @@ public class FX_HexDistance : MonoBehaviour
 
 	public void Start()
 	{
-		// Puts Cam2 one map width to the left of Cam1. With MapWidth still 0 the offset is zero
-		// and both cameras sit at the same x.
+		// Puts Cam2 one map width to the left of Cam1.
 		Single xPos = Cam1.transform.position.x - MapWidth * HexSize;
 		Vector3 pos = Cam2.transform.position;
 		pos.x = xPos;
@@ -99,8 +98,7 @@ public class FX_HexDistance : MonoBehaviour
 		// example (0,0,0) to (2,1,-3) is 3.
 		Int32 distNoWrap = (Int32)Mathf.Max(new Single[]{dx,dy,dz});
 		// distToWrap measures the other way round a map that wraps left to right: it is the
-		// straight distance subtracted from MapWidth plus dy, as a positive number. MapWidth is
-		// never assigned here, so it stays 0 and this also comes out as distNoWrap.
+		// straight distance subtracted from MapWidth plus dy, as a positive number.
 		Int32 distToWrap = (Int32)Mathf.Abs(distNoWrap - Mathf.Abs(MapWidth + dy));
 		
 		if (distNoWrap == distToWrap) Distance = distNoWrap;
@@ -112,9 +110,7 @@ public class FX_HexDistance : MonoBehaviour
 		if (MouseGrid.collider != null)
 		{
 			GUI.Label(new Rect(20,0,100,20), GoTo.ToString());
-			// The "#" format leaves out a zero, so when the distance is 0 the label only reads
-			// "Distance: .".
-			GUI.Label(new Rect(20,30,100,20), Distance.ToString("Distance: #."));
+			GUI.Label(new Rect(20,30,100,20), Distance.ToString("Distance: 0"));
 		}
 	}
 }

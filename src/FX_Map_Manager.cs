@@ -51,6 +51,8 @@ public class FX_Map_Manager : MonoBehaviour
 
 	public void SetupCameras()
 	{
+		// CamOffset is one map's width and depth in world units.
+		CamOffset = new Vector2(MapSize.x * HexSize.x, MapSize.y * HexSize.y);
 		if (EnableWrapping)
 		{
 			Cam2 = (Camera)(new GameObject("Cam2").AddComponent(typeof(Camera)));
@@ -58,9 +60,6 @@ public class FX_Map_Manager : MonoBehaviour
 			Cam2.fieldOfView = Cam1.fieldOfView;
 			Cam2.clearFlags = CameraClearFlags.Depth;
 			Cam2.depth = Cam1.depth + 1;
-			// CamOffset is one map's width and depth in world units. When wrapping is off it stays
-			// zero, so Cam1 starts at x = 0.
-			CamOffset = new Vector2(MapSize.x * HexSize.x, MapSize.y * HexSize.y);
 		}
 		Cam1T = Cam1.transform;
 		
@@ -400,6 +399,6 @@ public class FX_Map_Manager : MonoBehaviour
 	public void OnGUI()
 	{
 		GUI.Label(new Rect(20,0,100,20), GoToHex.ToString());
-		GUI.Label(new Rect(20,30,100,20), Distance.ToString("Distance: #."));
+		GUI.Label(new Rect(20,30,100,20), Distance.ToString("Distance: 0"));
 	}
 }
