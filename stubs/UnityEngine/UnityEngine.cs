@@ -389,6 +389,12 @@ namespace UnityEngine
 
 		private static void Slab(Single origin, Single direction, Single center, Single extent, ref Single near, ref Single far)
 		{
+			// A ray along the slab's faces enters it nowhere, or everywhere.
+			if (direction == 0)
+			{
+				if (Math.Abs(origin - center) > extent) far = Single.NegativeInfinity;
+				return;
+			}
 			Single t1 = (center - extent - origin) / direction;
 			Single t2 = (center + extent - origin) / direction;
 			near = Math.Max(near, Math.Min(t1, t2));
