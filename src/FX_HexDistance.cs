@@ -101,7 +101,7 @@ public class FX_HexDistance : MonoBehaviour
 		// straight distance subtracted from MapWidth plus dy, as a positive number.
 		Int32 distToWrap = (Int32)Mathf.Abs(distNoWrap - Mathf.Abs(MapWidth + dy));
 		
-		if (distNoWrap == distToWrap) Distance = distNoWrap;
+		if (distNoWrap == distToWrap || MapWidth == 0) Distance = distNoWrap;
 		else Distance = Mathf.Min(distNoWrap, distToWrap);
 	}
 

@@ -392,7 +392,7 @@ public class FX_Map_Manager : MonoBehaviour
 		// This is the same formula as in FX_HexDistance, but it uses MapSize.x as the map width.
 		Int32 distToWrap = (Int32)Mathf.Abs(distNoWrap - Mathf.Abs(MapSize.x + dy));
 		
-		if (distNoWrap == distToWrap) Distance = distNoWrap;
+		if (distNoWrap == distToWrap || !EnableWrapping) Distance = distNoWrap;
 		else Distance = Mathf.Min(distNoWrap, distToWrap);
 	}
 

@@ -157,12 +157,13 @@ public class HexMapTests
 	}
 
 	[Theory]
-	[InlineData(2, 1, -3, 3)]
-	[InlineData(9, 0, -9, 1)]
-	[InlineData(8, 2, -10, 2)]
-	public void CalculateDistanceTakesTheShorterWayRoundTheMap(Single x, Single y, Single z, Int32 distance)
+	[InlineData("10 8 wrap", 2, 1, -3, 3)]
+	[InlineData("10 8 wrap", 9, 0, -9, 1)]
+	[InlineData("10 8 wrap", 8, 2, -10, 2)]
+	[InlineData("10 8", 9, 0, -9, 9)]
+	public void CalculateDistanceTakesTheShorterWayRoundTheMap(String args, Single x, Single y, Single z, Int32 distance)
 	{
-		FX_Map_Manager map = Program.Build(new[] { "10", "8" });
+		FX_Map_Manager map = Program.Build(args.Split(' '));
 		map.GoToHex = new Vector3(x, y, z);
 		map.CalculateDistance();
 		Assert.Equal(distance, map.Distance);
@@ -196,5 +197,10 @@ public class HexMapTests
 		distance.GoTo = new Vector3(0, 1, -1);
 		distance.HexDistance();
 		Assert.Equal(1, distance.Distance);
+		// With no map width there is no way round.
+		distance.MapWidth = 0;
+		distance.GoTo = new Vector3(2, 1, -3);
+		distance.HexDistance();
+		Assert.Equal(3, distance.Distance);
 	}
 }
