@@ -101,14 +101,13 @@ public class FX_Map_Manager : MonoBehaviour
 		GameObject HexMap = new GameObject("HexMap");
 		HexMap.transform.position = Vector3.zero;
 		
-		Boolean Odd;
+		Boolean EvenRow;
 		
 		for (Int32 y = 0; y < MapSize.y; y++)
 		{
-			// The name "Odd" is true for even y. Those rows start at x = 0, and the other rows
-			// move right by half a hex.
-			Odd = y % 2 == 0;
-			if (Odd) 
+			// Even rows start at x = 0, and the other rows move right by half a hex.
+			EvenRow = y % 2 == 0;
+			if (EvenRow) 
 			{
 				for (Int32 x = 0; x < MapSize.x; x++)
 				{
