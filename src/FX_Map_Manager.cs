@@ -116,7 +116,7 @@ public class FX_Map_Manager : MonoBehaviour
 					                                                               Quaternion.identity);
 					// Rows are 1.5 extents apart in depth, the vertical spacing of pointy-top
 					// hexes, so neighbouring rows interlock.
-					MapHex.transform.position = new Vector3(x * (HexExt.x*2),
+					MapHex.transform.position = new Vector3(x * HexSize.x,
 					                                        0,
 					                                        y * HexExt.y * 1.5f);							
 					if (y > 1) 
@@ -140,7 +140,7 @@ public class FX_Map_Manager : MonoBehaviour
 					GameObject MapHex = (GameObject)UnityEngine.Object.Instantiate(HexGrid,
 					                                                               Vector3.zero,
 					                                                               Quaternion.identity);
-					MapHex.transform.position = new Vector3((x * (HexExt.x*2)) + HexExt.x,
+					MapHex.transform.position = new Vector3((x * HexSize.x) + HexExt.x,
 					                                        0,
 					                                        y * HexExt.y * 1.5f);						
 					
@@ -163,7 +163,7 @@ public class FX_Map_Manager : MonoBehaviour
 					GameObject MapHex = (GameObject)UnityEngine.Object.Instantiate(HexGrid,
 					                                                               Vector3.zero,
 					                                                               Quaternion.identity);
-					MapHex.transform.position = new Vector3((x * (HexExt.x*2)) + HexExt.x,
+					MapHex.transform.position = new Vector3((x * HexSize.x) + HexExt.x,
 					                                        0,
 					                                        y * HexExt.y * 1.5f);						
 					
