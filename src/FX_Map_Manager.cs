@@ -84,11 +84,11 @@ public class FX_Map_Manager : MonoBehaviour
 		                                                               Vector3.zero,
 		                                                               Quaternion.identity);
 		
-		HexExt = new Vector2(MapHex.gameObject.collider.bounds.extents.x,
-		                     MapHex.gameObject.collider.bounds.extents.z);
+		HexExt = new Vector2(MapHex.collider.bounds.extents.x,
+		                     MapHex.collider.bounds.extents.z);
 		
-		HexSize = new Vector2(MapHex.gameObject.collider.bounds.size.x,
-		                      MapHex.gameObject.collider.bounds.size.z);
+		HexSize = new Vector2(MapHex.collider.bounds.size.x,
+		                      MapHex.collider.bounds.size.z);
 		
 		UnityEngine.Object.Destroy(MapHex);
 		// An odd number of rows makes the top and bottom rows both full width in the symmetric

@@ -213,11 +213,6 @@ namespace UnityEngine
 			Scene.Add(this);
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public Renderer renderer
 		{
 			get { return (Renderer)GetComponent(typeof(Renderer)); }
