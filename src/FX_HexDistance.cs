@@ -96,7 +96,7 @@ public class FX_HexDistance : MonoBehaviour
 		
 		// With cube coordinates the hex distance is the largest of the three axis differences. For
 		// example (0,0,0) to (2,1,-3) is 3.
-		Int32 distNoWrap = (Int32)Mathf.Max(new Single[]{dx,dy,dz});
+		Int32 distNoWrap = (Int32)Mathf.Max(dx,dy,dz);
 		// distToWrap measures the other way round a map that wraps left to right: it is the
 		// straight distance subtracted from MapWidth plus dy, as a positive number.
 		Int32 distToWrap = (Int32)Mathf.Abs(distNoWrap - Mathf.Abs(MapWidth + dy));

@@ -387,7 +387,7 @@ public class FX_Map_Manager : MonoBehaviour
 		Single dy = Mathf.Abs(GoToHex.y - CurrentHex.y);
 		Single dz = Mathf.Abs(GoToHex.z - CurrentHex.z);
 		
-		Int32 distNoWrap = (Int32)Mathf.Max(new Single[]{dx,dy,dz});
+		Int32 distNoWrap = (Int32)Mathf.Max(dx,dy,dz);
 		// This is the same formula as in FX_HexDistance, but it uses MapSize.x as the map width.
 		Int32 distToWrap = (Int32)Mathf.Abs(distNoWrap - Mathf.Abs(MapSize.x + dy));
 		
