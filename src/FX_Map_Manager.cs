@@ -328,10 +328,6 @@ public class FX_Map_Manager : MonoBehaviour
 		{
 			Vector3 position = Cam2T.position;
 			position.y = Cam1T.position.y;
-			Cam2T.position = position;
-		}		
-		{
-			Vector3 position = Cam2T.position;
 			position.z = Cam1T.position.z;
 			Cam2T.position = position;
 		}
