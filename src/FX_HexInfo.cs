@@ -8,10 +8,6 @@ public class FX_HexInfo : MonoBehaviour
 	public Vector3 GridPosition;
 	public Boolean IsSelected;
 
-	public FX_HexInfo()
-	{
-	}
-
 	public void Start()
 	{
 		ThisHex = gameObject;
